@@ -8,6 +8,10 @@ namespace LorriNex.Core.APIModels
         Trial = 0,
 		Lite = 1,
 		Pro = 2,
+        WorkflowCreator = 3,
+        Community = 4,
+        Support = 5,
+        Complete = 6,
         Expired = 98,
         Invalid = 99
 	}

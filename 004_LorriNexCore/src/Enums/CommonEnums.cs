@@ -30,6 +30,8 @@ namespace LorriNex.Core.Enums
             Debian,
             Mac,
             RedHat,
+            Linux,
+            Browser,
             UnknownLinux=99
 
         }

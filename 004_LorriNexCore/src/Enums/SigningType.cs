@@ -9,6 +9,7 @@ namespace LorriNex.Core.Enums
         CertificateManager,
         Dss,
         Firma,
+        Unknown = 98,
         Other=99
     }
 }

@@ -72,7 +72,7 @@ public static class AppListUtils
             // ignored
         }
 
-        var cdnApi = ApiHelper.GetCdnApi("https://assets.example");
+        var cdnApi = ApiHelper.GetCdnApi(config.SettingsInformation?.AppListUrl ?? "https://assets.example");
 
         try
         {

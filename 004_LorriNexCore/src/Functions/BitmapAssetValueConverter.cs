@@ -32,8 +32,7 @@ public class BitmapAssetValueConverter : IValueConverter
                 uri = new Uri($"avares://{assemblyName}{rawUri}");
             }
 
-            var assets = AvaloniaLocator.Current.GetService<IAssetLoader>();
-            return new Bitmap(assets.Open(uri));
+            return new Bitmap(AssetLoader.Open(uri));
         }
 
         throw new NotSupportedException();

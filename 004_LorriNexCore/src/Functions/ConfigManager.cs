@@ -41,7 +41,7 @@ public static class ConfigManager
         resultStream.Flush();
     }
 
-    public static T GetConfigData<T>(IConfigFile config) where T : IConfigFile
+    public static T GetConfigData<T>(T config) where T : IConfigFile
     {
         var loadLoops = 0;
         while (loadLoops < 10)
@@ -105,6 +105,6 @@ public static class ConfigManager
         if (File.Exists(configBaseDir))
             File.Move(configBaseDir, (configBaseDir + ".bak").GetAvailableFileName(), true);
 
-        UpdateConfig(config.DefaultData);
+        Task.Run(() => UpdateConfig(config.DefaultData)).Wait();
     }
 }

@@ -8,6 +8,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.WebUtilities;
 using Newtonsoft.Json;
+using LorriNex.Core.Enums;
 using LorriNex.Core.Models;
 
 // ReSharper disable ExplicitCallerInfoArgument
@@ -94,7 +95,7 @@ public class SupportUtils
         var certs = new List<CertInformation>();
         try
         {
-            if (SharedFunctions.GetPlatformType() == OsPlatform.Mac)
+            if (SharedFunctions.GetPlatformType() == CommonEnums.PlatformType.Mac)
             {
                 using var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
                 store.Open(OpenFlags.ReadOnly);

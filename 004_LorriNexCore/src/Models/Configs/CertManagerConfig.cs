@@ -1,4 +1,3 @@
-using LorriNex.Core.Definitions;
 using LorriNex.Core.Enums;
 using LorriNex.Core.Interfaces;
 using Newtonsoft.Json;

@@ -1,5 +1,4 @@
 using System.Reflection;
-using LorriNex.Core.Definitions;
 using LorriNex.Core.Enums;
 using LorriNex.Core.Interfaces;
 using Newtonsoft.Json;

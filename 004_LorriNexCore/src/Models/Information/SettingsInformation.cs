@@ -13,4 +13,6 @@ public class SettingsInformation
     public bool Notify { get; set; }
     
     public bool AutoStart { get; set; }
+
+    public string? AppListUrl { get; set; }
 }

@@ -3,7 +3,7 @@ namespace LorriNex.Core.APIModels
     /// <summary>
     /// The returned Token is sent back with later requests.
     /// </summary>
-    public class ApiLoginResponse
+    public class LoginResponse
     {
         public string ResultField { get; set; }
 

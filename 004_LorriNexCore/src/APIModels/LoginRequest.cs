@@ -3,7 +3,7 @@ namespace LorriNex.Core.APIModels
     /// <summary>
     /// Credentials sent to the service's login call.
     /// </summary>
-    public class ApiLoginRequest
+    public class LoginRequest
     {
         public string PasswordField { get; set; }
 

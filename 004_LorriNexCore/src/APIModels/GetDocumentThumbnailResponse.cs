@@ -1,0 +1,6 @@
+namespace LorriNex.Core.APIModels
+{
+    public class GetDocumentThumbnailResponse
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace LorriNex.Core.APIModels
+{
+    public class GetSigningSettingsRequest
+    {
+        public Token TokenField { get; set; }
+    }
+}

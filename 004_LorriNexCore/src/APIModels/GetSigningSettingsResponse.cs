@@ -1,0 +1,13 @@
+using LorriNex.Core.Enums;
+
+namespace LorriNex.Core.APIModels
+{
+    public class GetSigningSettingsResponse
+    {
+        public string ResultField { get; set; }
+
+        public SigningType SigningTypeField { get; set; }
+
+        public List<SigningDictionary> SettingsListField { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace LorriNex.Core.APIModels
+{
+    public class GetTemplateListRequest
+    {
+        public int TemplateFolderField { get; set; }
+
+        public Token TokenField { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace LorriNex.Core.APIModels
+{
+    public class GetTemplateListResponse
+    {
+        public List<PrepperTemplateInformation> TemplateInformationValuesField { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace LorriNex.Core.APIModels
+{
+    public class GetUserInfoResponse
+    {
+        public string ResultField { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace LorriNex.Core.APIModels
+{
+    public class GetVersionRequest
+    {
+        public Token TokenField { get; set; }
+    }
+}

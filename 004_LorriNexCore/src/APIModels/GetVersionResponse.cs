@@ -1,0 +1,7 @@
+namespace LorriNex.Core.APIModels
+{
+    public class GetVersionResponse
+    {
+        public string VersionNumberField { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace LorriNex.Core.APIModels
+{
+    public class WorkflowStepResponse
+    {
+        public string ResultField { get; set; }
+    }
+}
