@@ -18,7 +18,6 @@ using Splat;
 using LorriNex.Core.APIModels;
 using LorriNex.Core.Functions;
 using LorriNex.Core.UI;
-using LorriNex.Core.UI.Helpers;
 using LorriNex.Core.UI.Models;
 using LorriNex.Translations;
 using LorriNex.WorkflowCreator.Data;
@@ -196,14 +195,14 @@ namespace LorriNex.WorkflowCreator
                                         }
                                     // Other licence types still count as authorized but never open
                                     // the main window.
-                                    case ApplicationLicenseType.LicenseExpired:
+                                    case ApplicationLicenseType.Expired:
                                         await MessageBox.Show(null,
                                             LanguageUtils.Translated(
                                                 result.ResultDescription ?? "Msg_LicenseExpired",
                                                 "Your license has expired. Please contact Lorrinex support to renew your license."),
                                             LanguageUtils.Translated("Msg_SomethingWrong", "Something went wrong."));
                                         break;
-                                    case ApplicationLicenseType.Unlicensed:
+                                    case ApplicationLicenseType.Invalid:
                                         await MessageBox.Show(null,
                                             LanguageUtils.Translated(
                                                 result.ResultDescription ?? "Msg_SupportLicense",

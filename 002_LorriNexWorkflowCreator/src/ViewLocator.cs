@@ -3,15 +3,13 @@ using Avalonia.Controls.Templates;
 
 namespace LorriNex.WorkflowCreator;
 
-public class ViewLocator : IDataTemplate, ITemplate<object, IControl>
+public class ViewLocator : IDataTemplate
 {
-    public bool SupportsRecycling => false;
-
-    public IControl Build(object data)
+    public Control? Build(object? data)
     {
         // Maps a view model to its view by name, e.g. "X.ViewModels.MainViewModel" becomes
         // "X.Views.MainView"; every "ViewModel" in the full name is replaced.
-        var viewName = data.GetType().FullName!.Replace("ViewModel", "View");
+        var viewName = data!.GetType().FullName!.Replace("ViewModel", "View");
         var type = System.Type.GetType(viewName);
 
         if (type != null)
@@ -23,7 +21,7 @@ public class ViewLocator : IDataTemplate, ITemplate<object, IControl>
         return new TextBlock {Text = "Not Found: " + viewName};
     }
 
-    public bool Match(object data)
+    public bool Match(object? data)
     {
         // Only view models deriving from ViewModelBase are resolved through this locator.
         return data is LorriNex.WorkflowCreator.ViewModels.ViewModelBase;

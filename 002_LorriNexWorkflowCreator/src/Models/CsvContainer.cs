@@ -1,6 +1,5 @@
 using LorriNex.Core.Functions;
 using LorriNex.Translations;
-using LorriNex.WorkflowCreator.Functions.FileUtils;
 
 namespace LorriNex.WorkflowCreator.Models;
 
@@ -93,7 +92,7 @@ public class CsvContainer
             return;
         }
 
-        if (FileManager.IsFileLocked(FilePath))
+        if (FileUtils.IsLocked(new FileInfo(FilePath)))
         {
             ValidationPass = false;
             ValidationReason = "Input File (" + FilePath + ") is currently locked by another application";

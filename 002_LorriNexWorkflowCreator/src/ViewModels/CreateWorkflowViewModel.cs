@@ -53,12 +53,18 @@ public class CreateWorkflowViewModel : ViewModelBase
     private PrepperTemplateInformation _templateInformation;
     private ObservableCollection<PrepperTemplateInformation> _templates;
     private ObservableCollection<Person> _people;
+    private Person _selectedPerson;
 
     public ObservableCollection<Person> People
     {
         get => _people;
         set => _people = value;
     }
+
+    /// <summary>
+    /// The person selected in the tab's list, which MovePersonUp and MovePersonDown move.
+    /// </summary>
+    public Person SelectedPerson { get => _selectedPerson; set => this.RaiseAndSetIfChanged(ref _selectedPerson, value); }
 
     /// <summary>
     /// -1 is the "new workflow" id; CompleteWorkflow updates the row with this id if it exists and
@@ -336,6 +342,24 @@ public class CreateWorkflowViewModel : ViewModelBase
             MessageBox.Show(null, LanguageUtils.Translated("Msg_SomethingWrong", "Something went wrong"), LanguageUtils.Translated("Msg_GenericError", "Error"), MessageBoxButtons.Ok);
         }
         return false;
+    }
+
+    /// <summary>
+    /// Moves the selected person one place up; the order decides the signing steps and the S{n}
+    /// text tags.
+    /// </summary>
+    public void MovePersonUp() => MoveSelectedPerson(-1);
+
+    public void MovePersonDown() => MoveSelectedPerson(1);
+
+    private void MoveSelectedPerson(int offset)
+    {
+        var person = SelectedPerson;
+        var index = People.IndexOf(person);
+        if (index < 0 || index + offset < 0 || index + offset >= People.Count)
+            return;
+        People.Move(index, index + offset);
+        SelectedPerson = person;
     }
 
     public async Task<string> CompleteWorkflow()

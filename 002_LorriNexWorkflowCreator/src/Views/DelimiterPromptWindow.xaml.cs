@@ -28,9 +28,11 @@ public class DelimiterPromptWindow : Window
 
         void AddButton(string caption, Models.DelimiterPromptResult r, bool def = false)
         {
-            var button1 = new Border { Classes = !r.Accept ? Classes.Parse("ButtonBorder") : Classes.Parse("ButtonBorderAccept") };
+            var button1 = new Border();
+            button1.Classes.AddRange(!r.Accept ? Classes.Parse("ButtonBorder") : Classes.Parse("ButtonBorderAccept"));
 
-            var btn = new Button { Content = caption, Classes = !r.Accept ? new Classes() : Classes.Parse("Accept Short") };
+            var btn = new Button { Content = caption };
+            btn.Classes.AddRange(!r.Accept ? new Classes() : Classes.Parse("Accept Short"));
             btn.Click += (_, _) =>
             {
                 res = r;

@@ -15,7 +15,6 @@ using LorriNex.Core.UI.Models;
 using LorriNex.Translations;
 using LorriNex.WorkflowCreator.ViewModels;
 using LorriNex.WorkflowCreator.Views.Tabs;
-using LorriNex.WorkflowCreator.Views.Windows;
 
 namespace LorriNex.WorkflowCreator.Views;
 
@@ -53,7 +52,7 @@ public class MainWindow : Window
                 await MessageBox.Show(null,
                     message: LanguageUtils.Translated("Msg_FileInUse", "The selected file is currently open or in use. Please ensure no other applications are accessing this file."),
                     title: LanguageUtils.Translated("Msg_GenericError", "Error"),
-                    buttons: MessageBoxButtons.OK);
+                    buttons: MessageBoxButtons.Ok);
             }
             else
             {
@@ -66,7 +65,7 @@ public class MainWindow : Window
                 else
                 {
                     var promptResult = await DelimiterPromptWindow.Show(this,
-                        message: LanguageUtils.Translated("Msg_SelectDelimiter", "Please select your Delimiter"),
+                        text: LanguageUtils.Translated("Msg_SelectDelimiter", "Please select your Delimiter"),
                         title: LanguageUtils.Translated("Lbl_SelectDelimiter", "Delimiter Selection"));
                     if (promptResult.Accept)
                     {
@@ -154,7 +153,7 @@ public class MainWindow : Window
         var workflowList = this.OverviewTab.FindControl<ListBox>("OverviewList");
         if (DataContext is MainWindowViewModel mainVm)
         {
-            workflowList.Items = mainVm.Workflows;
+            workflowList.ItemsSource = mainVm.Workflows;
             mainVm.Load = delegate(LoadingMessageInfo info)
             {
                 loadingContainer.IsVisible = info.IsLoading;
@@ -204,7 +203,7 @@ public class MainWindow : Window
                 new()
                 {
                     Title = LanguageUtils.Translated("Btn_ApplicationOverview", "Application Overview"),
-                    ButtonType = ButtonType.Default,
+                    ButtonType = ButtonType.Accept,
                     ButtonAction = () => NetworkUtils.OpenUri(WORKFLOW_CREATOR_OVERVIEW_URL),
                 },
             },

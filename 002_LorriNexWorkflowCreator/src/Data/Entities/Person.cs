@@ -5,7 +5,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using Newtonsoft.Json;
 using LorriNex.Core.APIModels;
 using LorriNex.Core.Signing.Models;
-using LorriNex.Core.DatabaseUtils;
 using LorriNex.Translations;
 using LorriNex.Core.Models;
 

@@ -1,8 +1,6 @@
 using Newtonsoft.Json;
 using LorriNex.Core.APIModels;
-using LorriNex.Core.DatabaseUtils;
 using LorriNex.Core.Models;
-using LorriNex.Core.ViewModels;
 using LorriNex.Translations;
 using System;
 using System.Collections.Generic;

@@ -1,10 +1,11 @@
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
-using Avalonia.Markup.Xaml.Templates;
-using Avalonia.Markup.Xaml.XamlIl.Runtime;
+using Avalonia.Controls.Presenters;
+using Avalonia.Controls.Templates;
 using Avalonia.Controls.Primitives;
 using Avalonia.Data;
+using Avalonia.Data.Converters;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Avalonia.Media;
@@ -13,9 +14,9 @@ using Avalonia.Platform;
 using Avalonia.Styling;
 using System;
 using LorriNex.Core.APIModels;
-using LorriNex.WorkflowCreator.Services;
 using System.Linq;
 using LorriNex.WorkflowCreator.Data.Entities;
+using LorriNex.WorkflowCreator.Models;
 using LorriNex.WorkflowCreator.ViewModels;
 
 namespace LorriNex.WorkflowCreator.Views.Tabs;
@@ -23,25 +24,16 @@ namespace LorriNex.WorkflowCreator.Views.Tabs;
 public partial class CreateWorkflowTab : UserControl
 {
     /// <summary>
-    /// A control displayed and used to create a workflow
-    /// </summary>
-    public CreateWorkflowTab()
-    {
-        InitializeComponent();
-        DataContext = new CreateWorkflowViewModel();
-    }
-
-    /// <summary>
     /// Builds the layout of the tab: workflow settings, person details and the list of people.
     /// </summary>
-    internal static void PopulateLayout(IServiceProvider serviceProvider, CreateWorkflowTab tab)
+    internal static void PopulateLayout(CreateWorkflowTab tab)
     {
         // The named controls are registered in a scope that is attached to the tab only at the
         // end. This lets code look up "PriorityBox", "PeopleList" and the others by name. Any
         // control registered after Complete is called would not be found.
         var nameScope = new NameScope();
-        // This replaces any view model set by the constructor, so bindings built below resolve
-        // against a fresh instance. Calling this twice on the same tab loses the earlier state.
+        // Bindings built below resolve against this fresh instance. Calling this twice on the same
+        // tab loses the earlier state.
         tab.DataContext = new CreateWorkflowViewModel();
 
         var grid = new Grid
@@ -78,12 +70,9 @@ public partial class CreateWorkflowTab : UserControl
         var templateBox = StyleInput(new ComboBox
         {
             Name = "TemplateBox",
-            [!ItemsControl.ItemsProperty] = new Binding("Templates"),
-            ItemTemplate = new DataTemplate
-            {
-                DataType = typeof(PrepperTemplateInformation),
-                Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<IControl>(XamlClosure_1.Build, serviceProvider)
-            }
+            [!ItemsControl.ItemsSourceProperty] = new Binding("Templates"),
+            ItemTemplate = new FuncDataTemplate<PrepperTemplateInformation>((_, _) =>
+                new TextBlock { [!TextBlock.TextProperty] = new Binding("TemplateNameField") })
         });
         nameScope.Register("TemplateBox", templateBox);
 
@@ -191,14 +180,20 @@ public partial class CreateWorkflowTab : UserControl
         {
             Name = "PeopleList",
             Background = Brushes.Transparent,
-            [!ItemsControl.ItemsProperty] = new Binding("People"),
+            [!ItemsControl.ItemsSourceProperty] = new Binding("People"),
+            [!SelectingItemsControl.SelectedItemProperty] = new Binding("SelectedPerson"),
             Foreground = Brush.Parse("#666666"),
             BorderThickness = new Thickness(0),
-            ItemTemplate = new DataTemplate
+            ItemTemplate = new FuncDataTemplate<Person>((_, _) => new StackPanel
             {
-                DataType = typeof(Person),
-                Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<IControl>(XamlClosure_3.Build, serviceProvider)
-            }
+                Margin = new Thickness(4),
+                Children =
+                {
+                    new TextBlock { [!TextBlock.TextProperty] = new Binding("FullName"), FontWeight = FontWeight.Bold },
+                    new TextBlock { [!TextBlock.TextProperty] = new Binding("EmailField") },
+                    new TextBlock { [!TextBlock.TextProperty] = new Binding("ActionField") { Converter = new FuncValueConverter<int, string>(action => ((ApiEnums.ActionRequired)action).ToString()) } }
+                }
+            })
         };
         nameScope.Register("PeopleList", peopleList);
 
@@ -212,10 +207,19 @@ public partial class CreateWorkflowTab : UserControl
                 new Setter(TemplatedControl.BorderBrushProperty, Brushes.Transparent),
                 new Setter(TemplatedControl.BorderThicknessProperty, new Thickness(0)),
                 new Setter(TemplatedControl.PaddingProperty, new Thickness(2, 1, 2, 1)),
-                new Setter(TemplatedControl.TemplateProperty, new ControlTemplate
+                new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate<ListBoxItem>((_, scope) => new Border
                 {
-                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<IControl>(XamlClosure_2.Build, serviceProvider)
-                })
+                    CornerRadius = new CornerRadius(4),
+                    BorderThickness = new Thickness(1),
+                    Margin = new Thickness(0, 1, 0, 1),
+                    Child = new ContentPresenter
+                    {
+                        Name = "PART_ContentPresenter",
+                        [!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty),
+                        [!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(ContentControl.ContentTemplateProperty),
+                        [!ContentPresenter.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty)
+                    }.RegisterInNameScope(scope)
+                }))
             }
         });
         // This is the base look of every row's border: white background and white border. The
@@ -321,10 +325,9 @@ public partial class CreateWorkflowTab : UserControl
 
     private static Bitmap LoadIcon(string fileName)
     {
-        var assets = AvaloniaLocator.Current.GetService<IAssetLoader>();
         // Icons are read from the application's embedded assets under the Solid icon folder. A
         // missing file name throws when the layout is built, not when the button is shown.
-        return new Bitmap(assets.Open(new Uri("avares://TelsaNia/Assets/Icons/Solid/" + fileName)));
+        return new Bitmap(AssetLoader.Open(new Uri("avares://LorriNex.WorkflowCreator/Assets/Icons/Solid/" + fileName)));
     }
 
     /// <summary>
@@ -361,7 +364,7 @@ public partial class CreateWorkflowTab : UserControl
         };
     }
 
-    private static Border CreateFieldBorder(IControl child)
+    private static Border CreateFieldBorder(Control child)
     {
         return new Border
         {
@@ -379,7 +382,7 @@ public partial class CreateWorkflowTab : UserControl
     /// The checkbox sits inside its own small 20-pixel bordered box, placed before the second
     /// control. The margin lets a date picker row use a tighter inset than the label rows.
     /// </summary>
-    private static Border CreateCheckBoxField(CheckBox checkBox, IControl second, Thickness margin)
+    private static Border CreateCheckBoxField(CheckBox checkBox, Control second, Thickness margin)
     {
         checkBox.Background = Brushes.Transparent;
         checkBox.BorderThickness = new Thickness(0);

@@ -7,17 +7,13 @@ using Avalonia.Data;
 using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
-using LorriNex.Core.Repository;
-using LorriNex.WorkflowCreator.ViewModels.Tabs;
-using LorriNex.WorkflowCreator.Views.Windows;
 
 namespace LorriNex.WorkflowCreator.Views.Tabs
 {
     public partial class CreateWorkflowTab : UserControl
     {
         /// <summary>
-        /// Code version of the rounded, padded border template. Nothing in this file assigns it to
-        /// Template, so it only takes effect if applied elsewhere. The presenter must keep the name
+        /// Code version of the rounded, padded border template, applied by InitializeComponent. The presenter must keep the name
         /// PART_ContentPresenter and be registered in the template's name scope, or ContentControl
         /// will not find it and the content will not show. Padding and content alignment pass
         /// through as template bindings, so values set on the tab reach the presenter. Border sets
@@ -44,15 +40,13 @@ namespace LorriNex.WorkflowCreator.Views.Tabs
                 }.RegisterInNameScope(scope)
             });
 
-        public CreateWorkflowTab()
-        {
-            // Loads the XAML; it must run before any named child is used.
-            InitializeComponent();
-        }
-
+        /// <summary>
+        /// Builds the tab in code; it must run before any named child is used.
+        /// </summary>
         private void InitializeComponent()
         {
-            AvaloniaXamlLoader.Load(this);
+            Template = ContentBorderTemplate;
+            PopulateLayout(this);
         }
     }
 }

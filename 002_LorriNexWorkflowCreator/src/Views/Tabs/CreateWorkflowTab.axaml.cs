@@ -6,7 +6,7 @@ using LorriNex.Core.UI;
 using LorriNex.Core.UI.Models;
 using LorriNex.Translations;
 using LorriNex.WorkflowCreator.Data.Entities;
-using LorriNex.WorkflowCreator.Models.ApiEnums;
+using static LorriNex.WorkflowCreator.Models.ApiEnums;
 using LorriNex.WorkflowCreator.ViewModels;
 using System;
 using System.IO;
@@ -41,7 +41,8 @@ public partial class CreateWorkflowTab : UserControl
     #endregion
 
     /// <summary>
-    /// Initializes an instance of a <see cref="CreateWorkflowTab"/> dialog.
+    /// Initializes an instance of a <see cref="CreateWorkflowTab"/> dialog: builds the layout, which
+    /// sets its view model, and wires the named controls.
     /// </summary>
     public CreateWorkflowTab()
     {
@@ -62,7 +63,7 @@ public partial class CreateWorkflowTab : UserControl
         // The handler is attached before Items and SelectedItem are set, so selecting "Sign" here
         // raises SelectionChanged and pushes the default into the view model if one is already
         // bound.
-        actionsBox.Items = Enum.GetNames(typeof(ActionRequired));
+        actionsBox.ItemsSource = Enum.GetNames(typeof(ActionRequired));
         actionsBox.SelectedItem = "Sign";
 
         // Priority Box
@@ -74,7 +75,7 @@ public partial class CreateWorkflowTab : UserControl
         };
         // Same ordering as the action box: the handler already exists, so the "Normal" default
         // reaches the view model through SelectionChanged.
-        priorityBox.Items = Enum.GetNames(typeof(Priority));
+        priorityBox.ItemsSource = Enum.GetNames(typeof(Priority));
         priorityBox.SelectedItem = "Normal";
 
         // Template Box

@@ -1,9 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
-using LorriNex.Core.Repository;
-using LorriNex.WorkflowCreator.ViewModels.Tabs;
-using LorriNex.WorkflowCreator.Views.Windows;
 
 namespace LorriNex.WorkflowCreator.Views.Tabs
 {
