@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using LorriNex.Core.APIModels;
 using LorriNex.Core.Functions;
 using LorriNex.Core.Interfaces;
-using LorriNex.Core.Jsons;
 using LorriNex.Core.Models.Configs;
 using LorriNex.Core.Models.Information;
 using LorriNex.Translations;
