@@ -153,3 +153,50 @@ public class WindowTests
         Assert.Empty(HeadlessApp.Opened);
     }
 }
+
+[Collection("Server")]
+public class ServerWindowTests(ServerFixture server)
+{
+    [AvaloniaFact]
+    public async Task LoginStoresTheSessionOnlyForTheRightPassword()
+    {
+        Ui.Reset();
+        TestEnvironment.ResetConfig();
+        await server.UseServer();
+        LorriNex.Core.APIModels.LoginResponse? completed = null;
+        var login = new LoginWindow(r => completed = r);
+        login.Show();
+        login.FindControl<TextBox>("Email")!.Text = server.Email.ToUpperInvariant();
+        login.FindControl<TextBox>("Password")!.Text = "not-the-password";
+        Ui.Press(login, "LoginButton");
+        var box = await Ui.WaitFor(() => Ui.Open<MessageBox>());
+        Assert.Contains("Invalid Username or Password.", Ui.Texts(box));
+        Ui.Press(box, "Ok");
+        Assert.Null(completed);
+        Assert.Equal("", ConfigManager.GetConfigData(new LorriNexConfig()).UserInfo!.Token);
+
+        login.FindControl<TextBox>("Password")!.Text = server.Password;
+        Ui.Press(login, "LoginButton");
+        var result = await Ui.WaitFor(() => completed);
+        var user = ConfigManager.GetConfigData(new LorriNexConfig()).UserInfo!;
+        Assert.Equal(server.Email, user.Email);
+        Assert.Equal(server.Password, CryptoUtils.DecryptSfText(user.Password));
+        Assert.Equal(result.TokenField.TokenField, user.Token);
+        Assert.Equal(result.TokenField.TokenExpiryField, user.TokenExpiry);
+        Assert.Equal(server.Email, server.State.Sessions[user.Token!].Email);
+    }
+
+    [AvaloniaFact]
+    public async Task SettingsSavesTheServerWithItsTrailingSlash()
+    {
+        Ui.Reset();
+        TestEnvironment.ResetConfig();
+        var settings = new SettingsWindow();
+        settings.Show();
+        settings.FindControl<TextBox>("ServerUrlBox")!.Text = server.Url.TrimEnd('/');
+        Ui.Press(settings, "SaveButton");
+        await Ui.WaitFor(() => !settings.IsVisible);
+        Assert.Equal(server.Url, ConfigManager.GetConfigData(new LorriNexConfig()).SettingsInformation!.ServerUrl);
+        Assert.Null(Ui.Open<MessageBox>());
+    }
+}
