@@ -1,10 +1,9 @@
-using Nito.AsyncEx;
+using Nito.AsyncEx.Synchronous;
 using LorriNex.Core.APIModels;
 using LorriNex.Core.Functions;
 using LorriNex.Core.Models.Configs;
 using LorriNex.Core.Signing.Signers.Local;
 using LorriNex.Core.Signing.Util;
-using LorriNex.Core.Types;
 using LorriNex.LocalCertificate.CertStuff;
 using System;
 using System.ComponentModel.DataAnnotations;

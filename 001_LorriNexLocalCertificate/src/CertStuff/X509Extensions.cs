@@ -55,8 +55,9 @@ namespace LorriNex.LocalCertificate.CertStuff
         private static string GetStringFromGeneralName(Asn1Object names)
         {
             var taggedObject = (DerTaggedObject)names;
-            // The tagged contents are decoded with code page 1252, which needs that encoding to be
-            // available on .NET 8.
+            // The tagged contents are decoded with code page 1252, which .NET serves only once the
+            // code-pages provider is registered.
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             return Encoding.GetEncoding(1252).GetString(Asn1OctetString.GetInstance(taggedObject, false).GetOctets());
         }
     }

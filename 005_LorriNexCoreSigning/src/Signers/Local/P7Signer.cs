@@ -4,7 +4,6 @@ using Org.BouncyCastle.Cms;
 using Org.BouncyCastle.Tsp;
 using LorriNex.Core.Functions;
 using LorriNex.LocalCertificate.CertStuff;
-using LorriNex.LocalCertificate.Resources.FirmaXAdES.src.com.microsoft.xades;
 using System;
 using System.Linq;
 using System.IO;
