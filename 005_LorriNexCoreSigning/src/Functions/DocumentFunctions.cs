@@ -102,13 +102,13 @@ public class DocumentFunctions
                     int pagenumber = page;
                     foreach (var item in items)
                     {
-                        // Group 0 is the whole match, so the length is only taken from it when the
-                        // entire matched text is a number; otherwise it stays 200.
+                        // The length comes from the regex's first group (the digits of
+                        // {{tag:digits}}); without a numeric group it stays 200.
                         var match = r.Match(item.Text);
                         
                         int length = 200;
 
-                        if(match.Groups.Count > 0 && match.Groups[0].Captures.Count > 0 && int.TryParse(match.Groups[0].Captures[0].Value, out int l))
+                        if(match.Groups.Count > 1 && match.Groups[1].Captures.Count > 0 && int.TryParse(match.Groups[1].Captures[0].Value, out int l))
                         {
                             length = l;
                         }
