@@ -73,7 +73,7 @@ public class ConfigTests
 
         Assert.EndsWith(".zip", container.FileLocation);
         using var zip = ZipFile.OpenRead(container.FileLocation);
-        var log = Assert.Single(zip.Entries, entry => entry.FullName.Contains("/logs/"));
+        var log = Assert.Single(zip.Entries, entry => entry.FullName.Contains("/logs/LorriNex.Tests-"));
         using var reader = new StreamReader(log.Open());
         Assert.Contains("TEST0001 support test line", reader.ReadToEnd());
     }
