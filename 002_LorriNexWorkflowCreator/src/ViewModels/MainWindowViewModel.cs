@@ -631,7 +631,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
 
         var db = Bootstrapper.Resolve<WorkflowCreatorDbContext>();
 
-        foreach (var person in db.People)
+        foreach (var person in db.People.OrderBy(p => p.Workflow.Id).ThenBy(p => p.Id))
         {
             // These 18 columns meet the importer's minimum field count. Message line breaks become
             // <br> so each record stays on one line, and Message and SignReason are quoted so

@@ -33,10 +33,10 @@ public class MainWindow : Window
 
 
     public async Task ReleaseWorkflows() =>
-        ViewModel?.ReleaseWorkflows();
+        await ViewModel?.ReleaseWorkflows()!;
 
     public async Task DeleteWorkflows() =>
-        ViewModel?.DeleteWorkflows();
+        await ViewModel?.DeleteWorkflows()!;
 
     public async Task ImportCsvFile()
     {
