@@ -17,10 +17,10 @@ namespace LorriNex.Tests.Program;
 public static class ProgramSetup
 {
     public static async Task<MainWindow> OpenMainWindow(ServerFixture server,
-        ApplicationLicenseType licence = ApplicationLicenseType.WorkflowCreator)
+        ApplicationLicenseType licence = ApplicationLicenseType.WorkflowCreator, string? email = null, string? password = null)
     {
         TestEnvironment.ResetConfig();
-        await server.LogIn();
+        await server.LogIn(email, password);
         Bootstrapper.Init(resolver =>
         {
             resolver.Register(() => ConfigManager.GetConfigData(new LorriNexConfig()));
