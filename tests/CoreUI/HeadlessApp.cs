@@ -4,6 +4,7 @@ using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
+using Avalonia.ReactiveUI;
 using Avalonia.Themes.Simple;
 
 [assembly: AvaloniaTestApplication(typeof(LorriNex.Tests.CoreUI.HeadlessApp))]
@@ -24,7 +25,7 @@ public class HeadlessApp : Application
     }
 
     public static AppBuilder BuildAvaloniaApp() =>
-        AppBuilder.Configure<HeadlessApp>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+        AppBuilder.Configure<HeadlessApp>().UseHeadless(new AvaloniaHeadlessPlatformOptions()).UseReactiveUI();
 }
 
 public static class Ui

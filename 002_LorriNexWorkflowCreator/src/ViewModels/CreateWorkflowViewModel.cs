@@ -180,8 +180,9 @@ public class CreateWorkflowViewModel : ViewModelBase
         {
             var workflow = db.Workflows.First(w => w.Id == id);
             // Written to the field, not the property, so the FileLocation setter (which calls
-            // Reset) does not recurse.
+            // Reset) does not recurse; FileLoaded is set here as that setter would.
             _fileLocation = workflow.FilePath;
+            FileLoaded = true;
             AutoRemind = Convert.ToBoolean(workflow.AutoRemindField);
             WorkflowName = workflow.DocNameField;
             AutoSign = Convert.ToBoolean(workflow.AutoSignWherePossible);

@@ -220,7 +220,7 @@ public class MainWindow : Window
                 title: LanguageUtils.Translated("Msg_LogOut", "Log Out"),
                 buttons: MessageBoxButtons.YesNo) == MessageBoxResult.Yes)
         {
-            ViewModel?.UserLogout();
+            await (ViewModel?.UserLogout() ?? Task.CompletedTask);
             Close();
         }
     }
