@@ -50,7 +50,7 @@ public class ProgramStartTests(ServerFixture server)
 
         var overview = window.FindControl<OverviewTab>("OverviewTab")!;
         foreach (var name in new[] { "ImportButton", "ExportButton", "ClearButton", "ReleaseButton" })
-            Assert.NotNull(overview.FindControl<Button>(name));
+            Assert.NotNull(overview.FindControl<Button>(name)!.Command);
         Assert.NotNull(overview.FindControl<Border>("LoadingContainer"));
         Assert.NotNull(overview.FindControl<ProgressBar>("LoadingProgressBar"));
         Assert.Same(((MainWindowViewModel)window.DataContext!).Workflows, overview.FindControl<ListBox>("OverviewList")!.ItemsSource);
