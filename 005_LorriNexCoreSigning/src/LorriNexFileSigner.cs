@@ -147,6 +147,7 @@ namespace LorriNex.Core.Signing
             // Credentials, token and user info are written together, only after GetUserInfo
             // succeeds. If that call throws, none of them is saved.
             await ConfigManager.UpdateConfig(config);
+            await Init(resp);
 
             return true;
         }

@@ -29,6 +29,14 @@ public class ConfigTests
         Assert.Equal("http://127.0.0.1:1/", read.SettingsInformation!.ServerUrl);
         Assert.Equal("someone@example.com", read.UserInfo!.Email);
         Assert.Equal(fresh.InstallId, read.InstallId);
+
+        // Text of two-byte characters, its length moved over a whole 16-byte block.
+        for (var extra = 0; extra < 16; extra++)
+        {
+            read.DownloadDirectory = "/home/é/Téléchargements" + new string('x', extra);
+            await ConfigManager.UpdateConfig(read);
+            Assert.Equal(read.DownloadDirectory, ConfigManager.GetConfigData(new LorriNexConfig()).DownloadDirectory);
+        }
     }
 
     [Fact]

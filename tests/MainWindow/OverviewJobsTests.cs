@@ -126,6 +126,7 @@ public class OverviewJobsTests(ServerFixture server)
 
         Assert.Equal([[-1]], calls);
         Assert.Empty(Vm(window).Workflows);
+        Assert.True(window.OverviewTab.FindControl<Button>("ImportButton")!.IsEnabled);
         var log = Directory.GetFiles(CommonVars.ConfigDir + "userlogs", "CsvImport-*.log").Max()!;
         Assert.Equal("Input File Path (/nowhere/missing.pdf) does not exist", File.ReadAllText(log).Trim());
 

@@ -70,6 +70,7 @@ public class ServerSigningTests(ServerFixture server)
         await Assert.ThrowsAsync<LorriNexLoginException>(() => signer.SignFile("in.pdf", "out.pdf", SignatureType.P7S));
 
         Assert.True(await signer.Login(server.Url.TrimEnd('/'), server.Email.ToUpperInvariant(), server.Password));
+        Assert.True(signer.LoggedIn);
         var config = ConfigManager.GetConfigData(new LorriNexConfig());
         Assert.Equal(server.Url, config.SettingsInformation!.ServerUrl);
         Assert.Equal(server.Email, config.UserInfo!.Email);

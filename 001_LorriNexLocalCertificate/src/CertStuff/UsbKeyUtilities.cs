@@ -258,7 +258,7 @@ namespace LorriNex.LocalCertificate.CertStuff
                             // when a later slot has none.
                             storePkcs.Slots.ForEach(slot =>
                             {
-                                cert = slot.Token.Certificates.Find(certificate => certificate.Info.ParsedCertificate.SerialNumber == serialNumber)?.Info.ParsedCertificate ?? cert;
+                                cert = slot.Token?.Certificates.Find(certificate => certificate.Info.ParsedCertificate.SerialNumber == serialNumber)?.Info.ParsedCertificate ?? cert;
                             });
 
                             // An unmatched serial returns an empty list here, not an error entry.
@@ -362,7 +362,7 @@ namespace LorriNex.LocalCertificate.CertStuff
                         Pkcs11X509Certificate cert = null;
                         storePkcs.Slots.ForEach(slot =>
                         {
-                            cert = slot.Token.Certificates.Find(certificate => certificate.Info.ParsedCertificate.SerialNumber == serialNumber) ?? cert;
+                            cert = slot.Token?.Certificates.Find(certificate => certificate.Info.ParsedCertificate.SerialNumber == serialNumber) ?? cert;
                         });
                         if (cert != null)
                         {

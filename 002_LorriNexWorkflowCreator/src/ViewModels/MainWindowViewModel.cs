@@ -554,6 +554,11 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                 }
 
                 callback?.Invoke([-1]);
+
+                Dispatcher.UIThread.Post(() => Load?.Invoke(new LoadingMessageInfo
+                {
+                    IsLoading = false
+                }));
             }
         }
         catch (Exception e)

@@ -8,11 +8,11 @@ public static class CryptoUtils
     private const string Alphabet = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
 
     /// <summary>
-    /// Pads with spaces to a multiple of the given length.
+    /// Pads with spaces until its UTF-8 byte count is a multiple of the given length.
     /// </summary>
     public static string PadStringMod(string input, int mod)
     {
-        return input.PadRight(input.Length + (mod - input.Length % mod) % mod);
+        return input.PadRight(input.Length + (mod - Encoding.UTF8.GetByteCount(input) % mod) % mod);
     }
 
     public static string RandomString(int length)
