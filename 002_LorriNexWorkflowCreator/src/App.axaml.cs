@@ -78,7 +78,7 @@ namespace LorriNex.WorkflowCreator
                 }
                 // This single context instance is used for both the migration and the fallback
                 // recreate.
-                var dbContext = Bootstrapper.Resolve<WorkflowCreatorDbContext>();
+                using var dbContext = Bootstrapper.Resolve<WorkflowCreatorDbContext>();
                 try
                 {
                     // If migrating fails, the database is deleted and migrated from scratch, which

@@ -77,6 +77,8 @@ public class ConfigTests
     {
         await Logger.LogMessage("support test line", typeof(ConfigTests).Assembly, "TEST0001");
 
+        // A second run in the same minute replaces the first run's zip.
+        await SupportUtils.CollectSupportInfo();
         var container = await SupportUtils.CollectSupportInfo();
 
         Assert.EndsWith(".zip", container.FileLocation);
@@ -106,6 +108,38 @@ public class UtilityTests
 
         Assert.Equal(12, done);
         Assert.Equal(3, highest);
+    }
+
+    [Fact]
+    public async Task RetryPolicyMakesTheRequestAgainAfterAFailure()
+    {
+        var calls = 0;
+        var result = await ApiHelper.RunWithRetryPolicy(() => ++calls < 3 ? throw new HttpRequestException() : Task.FromResult<string?>("done"));
+        Assert.Equal(("done", 3), (result, calls));
+    }
+
+    [Fact]
+    public void ActivityShowsTheLocalTimeOfItsOwnMomentAndNoLocationWhenNoneIsGiven()
+    {
+        var zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Europe/London");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            // London is on UTC in January and an hour ahead in July.
+            Assert.Equal(new DateTime(2024, 1, 15, 12, 0, 0).ToString("dd MMM yyy HH:mm:ss"),
+                new ActivityField { EventDateField = "1/15/2024 12:00:00 PM" }.EventDateFieldLocalised);
+            Assert.Equal(new DateTime(2024, 7, 15, 13, 0, 0).ToString("dd MMM yyy HH:mm:ss"),
+                new ActivityField { EventDateField = "7/15/2024 12:00:00 PM" }.EventDateFieldLocalised);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
+
+        Assert.False(new ActivityField().LocationShow);
+        Assert.Equal("", new ActivityField().LocationShortened);
     }
 
     [Fact]

@@ -98,6 +98,27 @@ public class WindowTests
 
         Ui.Press(settings, "CancelButton");
         Assert.False(settings.IsVisible);
+
+        // A saved language other than the system's stays chosen when the settings open again.
+        var satellite = Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "af")).FullName;
+        File.WriteAllBytes(Path.Combine(satellite, "LorriNex.Translations.resources.dll"), []);
+        try
+        {
+            var config = ConfigManager.GetConfigData(new LorriNexConfig());
+            config.SettingsInformation!.Language = "af";
+            await ConfigManager.UpdateConfig(config);
+            Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo("en-GB");
+            Ui.Press(login, "SettingsButton");
+            settings = Ui.Open<SettingsWindow>()!;
+            Assert.Equal("af", ((CultureInfo)settings.FindControl<ComboBox>("LanguageBox")!.SelectedItem!).Name);
+            Ui.Press(settings, "CancelButton");
+        }
+        finally
+        {
+            Directory.Delete(satellite, true);
+            Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo("en");
+            TestEnvironment.ResetConfig();
+        }
     }
 
     [AvaloniaFact]

@@ -128,6 +128,12 @@ public class CreateWorkflowTests(ServerFixture server)
         Assert.Equal(["ann@lorrinex.test", "cid@lorrinex.test"], Emails(vm.People));
 
         File.Move(vm.FileLocation, vm.FileLocation + ".moved");
+        Fill(vm, "Dee", "Ra", "dee@lorrinex.test", tag: "SIGNHERE1");
+        Click(add);
+        box = await Ui.WaitFor(() => Ui.Open<MessageBox>());
+        Assert.Contains("Failed to access file", Ui.Texts(box));
+        Ui.Press(box, "Ok");
+        Assert.False(File.Exists(vm.FileLocation));
         Click(complete);
         box = await Ui.WaitFor(() => Ui.Open<MessageBox>());
         Assert.Contains("Workflow Creation Failed.", Ui.Texts(box));

@@ -122,13 +122,21 @@ public class OverviewJobsTests(ServerFixture server)
         var window = await ProgramSetup.OpenMainWindow(server);
         var pdf = TagsPdf();
         var calls = new List<int[]>();
-        await window.ImportFile(Csv("bad.csv", Row(1, pdf, "a@x.test"), Row(2, "/nowhere/missing.pdf", "b@x.test")), calls.Add);
+        await window.ImportFile(Csv("bad.csv", Row(1, pdf, "a@x.test"), Row(2, "/nowhere/missing.pdf", "b@x.test"),
+            "1x" + Row(3, pdf, "c@x.test")[1..], Row(4, pdf, "d@x.test", data: "{NAME_KEY}")), calls.Add);
 
         Assert.Equal([[-1]], calls);
         Assert.Empty(Vm(window).Workflows);
         Assert.True(window.OverviewTab.FindControl<Button>("ImportButton")!.IsEnabled);
         var log = Directory.GetFiles(CommonVars.ConfigDir + "userlogs", "CsvImport-*.log").Max()!;
-        Assert.Equal("Input File Path (/nowhere/missing.pdf) does not exist", File.ReadAllText(log).Trim());
+        Assert.Equal(["Input File Path (/nowhere/missing.pdf) does not exist", "Workflow ID (1x) is not a number",
+            "Replacement data (NAME_KEY) is not a key;value pair with a unique key"], File.ReadAllLines(log));
+
+        // A document type the server does not take is reported, and nothing is stored.
+        File.WriteAllText(At("notes.xyz"), "notes");
+        await window.ImportFile(Csv("odd.csv", Row(5, At("notes.xyz"), "e@x.test")));
+        await Answer("Workflow ID 5 - an error occurred.", "Ok");
+        Assert.Empty(Vm(window).Workflows);
 
         var many = Csv("many.csv", Enumerable.Range(1, 26).Select(i => Row(i, pdf, $"p{i}@x.test")).ToArray());
         var import = window.ImportFile(many, calls.Add);

@@ -79,13 +79,21 @@ public class ProgramStartTests(ServerFixture server)
         foreach (var entity in context.Model.GetEntityTypes())
         {
             using var command = connection.CreateCommand();
-            command.CommandText = "SELECT name FROM pragma_table_info($table)";
+            command.CommandText = "SELECT name, \"notnull\" FROM pragma_table_info($table)";
             command.Parameters.AddWithValue("$table", entity.GetTableName());
             var columns = new List<string>();
+            var notNull = new List<string>();
             using (var reader = command.ExecuteReader())
                 while (reader.Read())
+                {
                     columns.Add(reader.GetString(0));
+                    if (reader.GetBoolean(1))
+                        notNull.Add(reader.GetString(0));
+                }
             Assert.Equal(entity.GetProperties().Select(p => p.GetColumnName()).Order(), columns.Order());
+            // A workflow's NOT NULL columns are the ones its model requires.
+            if (entity.ClrType == typeof(WorkflowCreator.Data.Entities.Workflow))
+                Assert.Equal(entity.GetProperties().Where(p => !p.IsNullable).Select(p => p.GetColumnName()).Order(), notNull.Order());
         }
         Assert.Empty(context.Database.GetPendingMigrations());
     }

@@ -62,5 +62,11 @@ public class ServerTests(ServerFixture server)
             Assert.Equal(png, File.ReadAllBytes(app.IconLocation!)[..4]);
             Assert.Equal(png, File.ReadAllBytes(app.IconLocationDisabled!)[..4]);
         }
+
+        // Installed applications come last, each group in name order.
+        await AppListUtils.RegisterInstall(typeof(ServerTests).Assembly, "Workflow;Creator", true);
+        await AppListUtils.RegisterInstall(typeof(ServerTests).Assembly, "Bulk;Signer", true);
+        apps = await AppListUtils.GetApps();
+        Assert.Equal(apps.OrderBy(a => a.IsInstalled).ThenBy(a => a.FullName, StringComparer.Ordinal), apps);
     }
 }

@@ -48,6 +48,19 @@ public class UsbKeyUtilitiesTests : IClassFixture<SoftHsmFixture>
     }
 
     [Fact]
+    public void WindowsSignerSignsADigestAsAHashAndAChallengeAsData()
+    {
+        using var key = RSA.Create(2048);
+        using var cert = new CertificateRequest("CN=Store RSA", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+            .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+        var signer = new LocalCertificate.CertStuff.X509Certificate2Signers.WindowsX509Certificate2Signature(cert);
+
+        var digest = SHA256.HashData("document"u8);
+        Assert.True(key.VerifyHash(digest, signer.SignHash(digest), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+        Assert.True(key.VerifyData("login challenge"u8.ToArray(), signer.SignData("login challenge"u8.ToArray()), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+    }
+
+    [Fact]
     public void MissingLibraryUnusableCertificatesAndWrongPinGiveErrorEntries()
     {
         var messages = new List<string>();

@@ -339,8 +339,6 @@ namespace LorriNex.LocalCertificate.CertStuff
 
                         IX509Certificate2Signature signature = new X509Certificate2Signers.WindowsX509Certificate2Signature(cert);
 
-                        // The Windows signer ignores this split because its SignData just calls
-                        // SignHash.
                         var signatureBytes = login ? signature.SignData(digest) : signature.SignHash(digest);
 
                         store.Close();

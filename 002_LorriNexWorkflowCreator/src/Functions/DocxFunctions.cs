@@ -96,7 +96,7 @@ public class DocxFunctions
         {
             try
             {
-                var splitDate = rawInput.Split(":");
+                var splitDate = rawInput.Split(":", 2);
                 var formatString = splitDate[1];
                 result = DateTime.Now.ToString(formatString);
             }

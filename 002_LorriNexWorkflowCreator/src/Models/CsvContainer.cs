@@ -23,8 +23,14 @@ public class CsvContainer
 
         ValidationPass = true;
 
-        // This throws on a blank or non-numeric first column instead of failing validation.
-        WorkflowID = Convert.ToInt32(csvData[0]);
+        // A blank or non-numeric first column fails validation.
+        if (!int.TryParse(csvData[0], out var workflowId))
+        {
+            ValidationPass = false;
+            ValidationReason = "Workflow ID (" + csvData[0] + ") is not a number";
+            return;
+        }
+        WorkflowID = workflowId;
 
         // A failed parse leaves 0, so any unreadable or out-of-range value falls back to No.
         int.TryParse(csvData[13], out var autoSign);
@@ -155,8 +161,13 @@ public class CsvContainer
             {
                 var splitPair = pair.Split(";");
 
-                // A pair without a semicolon or a repeated key throws here.
-                ReplacementData.Add(splitPair[0], splitPair[1]);
+                // A pair without a semicolon or a repeated key fails validation.
+                if (splitPair.Length < 2 || !ReplacementData.TryAdd(splitPair[0], splitPair[1]))
+                {
+                    ValidationPass = false;
+                    ValidationReason = "Replacement data (" + pair + ") is not a key;value pair with a unique key";
+                    return;
+                }
             }
         }
     }

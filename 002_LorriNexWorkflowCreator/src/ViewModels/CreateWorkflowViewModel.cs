@@ -158,10 +158,9 @@ public class CreateWorkflowViewModel : ViewModelBase
 
     /// <summary>
     /// Loads workflow id into the form, or clears the form for a new workflow when no row has that
-    /// id. async void: callers cannot await it, so the form fills in after the call returns and
-    /// exceptions are not passed to the caller.
+    /// id. It runs to its end before returning, so the FileLocation setter's FileLoaded stands.
     /// </summary>
-    public async void Reset(int id = -1)
+    public void Reset(int id = -1)
     {
         // Only people with a tag name are removed here; people without one stay in the list and
         // may be duplicated when a saved workflow's people are added below.
@@ -176,7 +175,7 @@ public class CreateWorkflowViewModel : ViewModelBase
         RemovePerson = ReactiveCommand.Create<string, Unit>(RemovePersonByEmail);
         Id = id;
         var db = Bootstrapper.Resolve<WorkflowCreatorDbContext>();
-        if (await db.Workflows.AnyAsync(w => w.Id == id))
+        if (db.Workflows.Any(w => w.Id == id))
         {
             var workflow = db.Workflows.First(w => w.Id == id);
             // Written to the field, not the property, so the FileLocation setter (which calls
@@ -201,7 +200,7 @@ public class CreateWorkflowViewModel : ViewModelBase
             else
             {
                 UseExpiryDate = false;
-                UseExpiryDate = false;
+                ExpiryDate = DateTime.Today.AddDays(30);
             }
 
             // Cast is unchecked; a stored number outside the enum gives an unnamed Priority value.
@@ -309,10 +308,10 @@ public class CreateWorkflowViewModel : ViewModelBase
             {
                 try
                 {
-                    // OpenOrCreate creates an empty file if the path no longer exists, so
-                    // FindFields may read an empty stream.
+                    // Opened for reading only; a file that no longer exists is reported as an
+                    // IOException below.
                     using var fileStream =
-                        File.Open(FileLocation, FileMode.OpenOrCreate);
+                        File.Open(FileLocation, FileMode.Open, FileAccess.Read);
                     var tagInformation =
                         DocumentFunctions.FindFields(fileStream, person.TagName);
                     // An empty or null result keeps the empty list set above instead of replacing

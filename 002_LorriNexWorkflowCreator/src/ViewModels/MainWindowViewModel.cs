@@ -370,7 +370,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
             var doc = Convert.ToBase64String(FileUtils.WithRetry(() => File.ReadAllBytes(csvEntries[0].FilePath)));
             var ext = Path.GetExtension(csvEntries[0].FilePath)?.Replace(".", "") ?? "pdf";
             // The extension must name a DocExtension member, ignoring case. Otherwise Parse
-            // throws, the outer catch swallows it and no workflow is stored for this group.
+            // throws, the outer catch reports it and no workflow is stored for this group.
             var docExt = (DocExtension)Enum.Parse(typeof(DocExtension), ext, true);
 
             var workflow = new Data.Entities.Workflow
@@ -461,6 +461,10 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
         catch (Exception e)
         {
             SentrySdk.CaptureException(e);
+            Dispatcher.UIThread.Post(() =>
+                MessageBox.Show(null,
+                    $"{LanguageUtils.Translated("WorkflowIDHeader")} {csvEntries[0].WorkflowID} {LanguageUtils.Translated("Msg_ErrorOccured")}",
+                    LanguageUtils.Translated("Msg_SomethingWrong", "Something went wrong")));
         }
     }
 
@@ -518,8 +522,8 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                     await TaskUtils.RunLimitedNumberAtATime(4, allCsv.CsvData, async csv =>
                     {
                         await ImportFromCsvList(csv);
-                        completed++;
-                        callback?.Invoke([completed, total]);
+                        var done = Interlocked.Increment(ref completed);
+                        callback?.Invoke([done, total]);
 
                         Dispatcher.UIThread.Post(() => Load?.Invoke(new LoadingMessageInfo
                         {
@@ -696,7 +700,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
             // Wait between 0 and 1.5 seconds before starting the task. Just a simple way to start the workflows at different times.
             await Task.Delay(TimeSpan.FromMilliseconds(3 * random.Next(500)));
             await ReleaseWorkflow(workflow, token, config.UserInfo.Email);
-            completed++;
+            Interlocked.Increment(ref completed);
             Dispatcher.UIThread.Post(() => Load?.Invoke(new LoadingMessageInfo
             {
                 IsLoading = true,
@@ -744,7 +748,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                 DueDateField = wf.DueDateField,
                 SLAField = 0
             };
-            var response = await ApiHelper.RunWithRetryPolicy(ApiHelper
+            var response = await ApiHelper.RunWithRetryPolicy(() => ApiHelper
                     .GetLorriNexApi(TimeSpan.FromMinutes(3))
                     .CreateWorkflow(docRequest, Assembly.GetEntryAssembly()?.GetName().Name ?? "",
                         Assembly.GetEntryAssembly()?.GetName().Version?.ToString() ?? "",
@@ -774,7 +778,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                     };
 
                     var stepResponse = await ApiHelper
-                        .RunWithRetryPolicy(ApiHelper.GetLorriNexApi(TimeSpan.FromMinutes(2))
+                        .RunWithRetryPolicy(() => ApiHelper.GetLorriNexApi(TimeSpan.FromMinutes(2))
                             .AddWorkflowStepV2(stepRequest, Assembly.GetEntryAssembly()?.GetName().Name ?? "",
                                 Assembly.GetEntryAssembly()?.GetName().Version?.ToString() ?? "",
                                 Bootstrapper.Resolve<LorriNexConfig>().InstallId), 3);
@@ -802,7 +806,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                                     YCoordinateField = field.YCoordinate
                                 };
                                 var fieldResponse = await ApiHelper.RunWithRetryPolicy(
-                                    ApiHelper.GetLorriNexApi(TimeSpan.FromMinutes(2))
+                                    () => ApiHelper.GetLorriNexApi(TimeSpan.FromMinutes(2))
                                         .DocPrepperAddFields(fieldRequest,
                                             Assembly.GetEntryAssembly()?.GetName().Name ?? "",
                                             Assembly.GetEntryAssembly()?.GetName().Version?.ToString() ?? "",
@@ -834,7 +838,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                                     YCoordinateField = field.YCoordinate
                                 };
                                 var fieldResponse = await ApiHelper.RunWithRetryPolicy(
-                                    ApiHelper.GetLorriNexApi(TimeSpan.FromMinutes(2))
+                                    () => ApiHelper.GetLorriNexApi(TimeSpan.FromMinutes(2))
                                         .DocPrepperAddFields(fieldRequest,
                                             Assembly.GetEntryAssembly()?.GetName().Name ?? "",
                                             Assembly.GetEntryAssembly()?.GetName().Version?.ToString() ?? "",
@@ -869,7 +873,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                         TokenField = token
                     };
                     var templateResponse = await ApiHelper.RunWithRetryPolicy(
-                        ApiHelper.GetLorriNexApi(TimeSpan.FromMinutes(2))
+                        () => ApiHelper.GetLorriNexApi(TimeSpan.FromMinutes(2))
                             .ApplyPrepperTemplate(templateRequest, Assembly.GetEntryAssembly()?.GetName().Name ?? "",
                                 Assembly.GetEntryAssembly()?.GetName().Version?.ToString() ?? "",
                                 Bootstrapper.Resolve<LorriNexConfig>().InstallId), 3);
@@ -900,21 +904,21 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                         // and no template is used.
                         if (wf.People.First().EmailField.ToLower().Equals(email.ToLower()) && !wf.UsesTemplate)
                             initiateFlowResponse = await ApiHelper.RunWithRetryPolicy(
-                                ApiHelper.GetLorriNexApi(TimeSpan.FromMinutes(2))
+                                () => ApiHelper.GetLorriNexApi(TimeSpan.FromMinutes(2))
                                     .InitiateFlowNoInitialEmail(initRequest,
                                         Assembly.GetEntryAssembly()?.GetName().Name ?? "",
                                         Assembly.GetEntryAssembly()?.GetName().Version?.ToString() ?? "",
                                         Bootstrapper.Resolve<LorriNexConfig>().InstallId), 3);
                         else
                             initiateFlowResponse = await ApiHelper.RunWithRetryPolicy(
-                                ApiHelper.GetLorriNexApi(TimeSpan.FromMinutes(2))
+                                () => ApiHelper.GetLorriNexApi(TimeSpan.FromMinutes(2))
                                     .InitiateFlow(initRequest, Assembly.GetEntryAssembly()?.GetName().Name ?? "",
                                         Assembly.GetEntryAssembly()?.GetName().Version?.ToString() ?? "",
                                         Bootstrapper.Resolve<LorriNexConfig>().InstallId), 3);
                     }
                     else
                         initiateFlowResponse = await ApiHelper.RunWithRetryPolicy(
-                            ApiHelper.GetLorriNexApi(TimeSpan.FromMinutes(2))
+                            () => ApiHelper.GetLorriNexApi(TimeSpan.FromMinutes(2))
                                 .InitiateFlow(initRequest, Assembly.GetEntryAssembly()?.GetName().Name ?? "",
                                     Assembly.GetEntryAssembly()?.GetName().Version?.ToString() ?? "",
                                     Bootstrapper.Resolve<LorriNexConfig>().InstallId), 3);
@@ -963,10 +967,19 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                             LanguageUtils.Translated("Msg_SomethingWrong", "Something went wrong")));
                 }
             }
+            else
+            {
+                Dispatcher.UIThread.Post(() =>
+                    MessageBox.Show(null, message,
+                        LanguageUtils.Translated("Msg_SomethingWrong", "Something went wrong")));
+            }
         }
         catch (Exception e)
         {
             SentrySdk.CaptureException(e);
+            Dispatcher.UIThread.Post(() =>
+                MessageBox.Show(null, message,
+                    LanguageUtils.Translated("Msg_SomethingWrong", "Something went wrong")));
         }
     }
 

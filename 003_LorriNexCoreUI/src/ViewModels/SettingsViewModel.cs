@@ -159,9 +159,10 @@ namespace LorriNex.Core.UI.ViewModels
             //set the initial value based on user language
             CultureInfo systemLanguage = Thread.CurrentThread.CurrentUICulture.Parent;
 
-            // When the system language is supported, it replaces the configured language every
-            // time this view model is created.
-            if (SupportedLanguages.Contains(systemLanguage))
+            // The system language is taken only while the config names no supported language,
+            // so a saved choice stays.
+            if (SupportedLanguages.Contains(systemLanguage) &&
+                !SupportedLanguages.Exists(language => language.Name == LorriNexConfig.SettingsInformation.Language))
             {
                 SetLanguage = systemLanguage;
             }

@@ -31,10 +31,8 @@ namespace LorriNex.Core.APIModels
                     // or null, throws and the raw value is returned.
                     var utcDate = DateTime.ParseExact(EventDateField, "M/d/yyyy hh:mm:ss tt",
                         DateTimeFormatInfo.InvariantInfo);
-                    // The offset is taken for the current moment, not the event date, so an event
-                    // on the other side of a daylight-saving change is shifted by the current
-                    // offset.
-                    var os = TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow);
+                    // The offset is the one in force at the event's own moment.
+                    var os = TimeZoneInfo.Local.GetUtcOffset(DateTime.SpecifyKind(utcDate, DateTimeKind.Utc));
                     utcDate = utcDate.Add(os);
                     
                     return utcDate.ToString("dd MMM yyy HH:mm:ss");
@@ -77,7 +75,7 @@ namespace LorriNex.Core.APIModels
         }
 
         [JsonIgnore]
-        public bool LocationShow => LocationField.Length > 5 && LocationField.Split(",").Length == 2;
+        public bool LocationShow => LocationField?.Length > 5 && LocationField.Split(",").Length == 2;
 
         [JsonProperty("OrderDateField")]
         public string OrderDateField { get; set; }

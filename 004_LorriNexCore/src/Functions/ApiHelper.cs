@@ -73,10 +73,10 @@ public static class ApiHelper
         }
     }
 
-    public static async Task<T?> RunWithRetryPolicy<T>(this Task<T?> task, int retries = 3)
+    public static async Task<T?> RunWithRetryPolicy<T>(this Func<Task<T?>> task, int retries = 3)
     {
         var result = await Policy.Handle<Exception>().RetryAsync(retries)
-            .ExecuteAsync(async () => { return await task; });
+            .ExecuteAsync(async () => { return await task(); });
         return result;
     }
     

@@ -131,12 +131,12 @@ public static class AppListUtils
             config.KnownApplications.Add(configAppsToAdd);
             config.KnownApplications.Sort((information, applicationInformation) =>
             {
-                if (information.IsInstalled)
+                if (information.IsInstalled && !applicationInformation.IsInstalled)
                 {
                     return 1;
                 }
 
-                if (applicationInformation.IsInstalled)
+                if (applicationInformation.IsInstalled && !information.IsInstalled)
                 {
                     return -1;
                 }

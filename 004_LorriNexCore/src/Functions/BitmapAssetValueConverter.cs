@@ -32,7 +32,8 @@ public class BitmapAssetValueConverter : IValueConverter
                 uri = new Uri($"avares://{assemblyName}{rawUri}");
             }
 
-            return new Bitmap(AssetLoader.Open(uri));
+            using var stream = AssetLoader.Open(uri);
+            return new Bitmap(stream);
         }
 
         throw new NotSupportedException();

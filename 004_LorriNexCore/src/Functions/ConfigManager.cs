@@ -35,6 +35,7 @@ public static class ConfigManager
 
         await using var aesStream = new CryptoStream(resultStream, encrypt, CryptoStreamMode.Write);
         aesStream.Write(Encoding.UTF8.GetBytes(dataSerialized));
+        aesStream.FlushFinalBlock();
         await File.WriteAllTextAsync(configBaseDir, Convert.ToBase64String(resultStream.ToArray()));
 
         aesStream.Flush();

@@ -58,6 +58,8 @@ public class SupportUtils
         if (compress)
         {
             var zipFileName = $"{tempDir}.zip";
+            // A zip from an earlier run in the same minute is replaced by this one.
+            File.Delete(zipFileName);
             // Passing true puts the folder itself at the root of the archive, so entries sit under
             // the folder name rather than at the top level.
             ZipFile.CreateFromDirectory(tempDir, zipFileName, CompressionLevel.Fastest, true);

@@ -52,9 +52,13 @@ public class FixedSizedQueue<T> : IReadOnlyCollection<T>, INotifyCollectionChang
     {
         if (collection == null || !collection.Any())
             throw new ArgumentException("Can not initialize the Queue with a null or empty collection", nameof(collection));
+        if (limit < 1)
+            throw new ArgumentOutOfRangeException(nameof(limit));
 
         _queue = new Queue<T>(collection);
         Limit = limit;
+        while (_queue.Count > Limit)
+            _queue.Dequeue();
     }
 
 

@@ -107,15 +107,14 @@ namespace LorriNex.LocalCertificate.CertStuff.X509Certificate2Signers
                 case RSA:
                     {
                         using var rsa = _certificate.GetRSAPrivateKey();
-                        // SignData hashes the input again, so a supplied digest gets signed as
-                        // data, not as a hash.
-                        signatureBytes = rsa.SignData(message, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                        // The message is a SHA-256 digest and is signed as a hash.
+                        signatureBytes = rsa.SignHash(message, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
                         break;
                     }
                 case DSA:
                     {
                         using var dsa = _certificate.GetDSAPrivateKey();
-                        signatureBytes = dsa.SignData(message, HashAlgorithmName.SHA256);
+                        signatureBytes = dsa.CreateSignature(message);
                         break;
                     }
             }
@@ -125,7 +124,7 @@ namespace LorriNex.LocalCertificate.CertStuff.X509Certificate2Signers
 
         public byte[] SignData(byte[] message)
         {
-            return SignHash(message);
+            return SignHash(SHA256.HashData(message));
         }
     }
 }

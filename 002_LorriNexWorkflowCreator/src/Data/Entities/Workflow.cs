@@ -23,14 +23,14 @@ public class Workflow
 
     public int AutoRemindField { get; set; }
 
-    public string? DocNameField { get; set; }     // corresponds to DocumentName
-    public string? DocField { get; set; }        // corresponds to Document
+    public string DocNameField { get; set; }     // corresponds to DocumentName
+    public string DocField { get; set; }        // corresponds to Document
 
     public DateTime? DueDateField { get; set; }   // corresponds to DueDate
 
     public int ExtensionField { get; set; }       // corresponds to Extension
 
-    public string? MessageField { get; set; }
+    public string MessageField { get; set; }
 
     public int PriorityField { get; set; }        // corresponds to Priority
 
