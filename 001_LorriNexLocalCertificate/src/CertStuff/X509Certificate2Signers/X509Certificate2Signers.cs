@@ -22,22 +22,20 @@ namespace LorriNex.LocalCertificate.CertStuff.X509Certificate2Signers
 
         public byte[] SignHash(byte[] message)
         {
-            var bytes = message;
             return _cert.Info.KeyType switch
             {
-                AsymmetricKeyType.RSA => SignHashRsa(bytes),
-                AsymmetricKeyType.EC => SignHashEcdsa(bytes),
+                AsymmetricKeyType.RSA => SignHashRsa(message),
+                AsymmetricKeyType.EC => SignHashEcdsa(message),
                 _ => throw new ArgumentException("Unrecognised signing format"),
             };
         }
 
         public byte[] SignData(byte[] message)
         {
-            var bytes = message;
             return _cert.Info.KeyType switch
             {
-                AsymmetricKeyType.RSA => SignDataRsa(bytes),
-                AsymmetricKeyType.EC => SignDataEcdsa(bytes),
+                AsymmetricKeyType.RSA => SignDataRsa(message),
+                AsymmetricKeyType.EC => SignDataEcdsa(message),
                 _ => throw new ArgumentException("Unrecognised signing format"),
             };
         }
