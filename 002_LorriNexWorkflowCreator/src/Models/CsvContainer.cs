@@ -122,22 +122,22 @@ public class CsvContainer
 
         int.TryParse(csvData[10], out var action);
         if (action == 0)
-            Action = 0;
+            Action = (int)ApiEnums.ActionRequired.Sign;
         else
         {
             Action = action;
             if (Action > 2 || Action < 0)
-                Action = 0;
+                Action = (int)ApiEnums.ActionRequired.Sign;
         }
 
         int.TryParse(csvData[12], out var proxy);
         if (proxy == 0)
-            AllowProxy = 0;
+            AllowProxy = (int)ApiEnums.ProxyAllowed.No;
         else
         {
             AllowProxy = proxy;
             if (AllowProxy > 1 || AllowProxy < 0)
-                AllowProxy = 0;
+                AllowProxy = (int)ApiEnums.ProxyAllowed.No;
         }
 
         PhoneNumber = csvData[9].SanitizePhoneNumber();

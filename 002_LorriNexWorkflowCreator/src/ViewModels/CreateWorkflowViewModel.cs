@@ -206,8 +206,7 @@ public class CreateWorkflowViewModel : ViewModelBase
             // Cast is unchecked; a stored number outside the enum gives an unnamed Priority value.
             Priority = (ApiEnums.Priority)workflow.PriorityField;
             SigningReason = workflow.SignReason;
-            var peopleDbCopy = workflow.People.ToList();
-            People.AddRange(peopleDbCopy);
+            People.AddRange(workflow.People.ToList());
         }
         else
         {
@@ -376,10 +375,10 @@ public class CreateWorkflowViewModel : ViewModelBase
 
             var docExtensionVal = new FileInfo(_fileLocation).Extension.StripSpecificChars(".");
             var doc = Convert.ToBase64String(await File.ReadAllBytesAsync(_fileLocation));
-            // An unknown extension leaves x null, so docExtension falls back to the enum's default
+            // An unknown extension leaves parsedExtension null, so docExtension falls back to the enum's default
             // value.
-            Enum.TryParse(typeof(ApiEnums.DocExtension), docExtensionVal, true, out var x);
-            var docExtension = (x as ApiEnums.DocExtension?).GetValueOrDefault();
+            Enum.TryParse(typeof(ApiEnums.DocExtension), docExtensionVal, true, out var parsedExtension);
+            var docExtension = (parsedExtension as ApiEnums.DocExtension?).GetValueOrDefault();
 
             var reason = "";
             var priority = (int)Priority;

@@ -155,7 +155,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
             var templateListResponse = await ApiHelper.GetLorriNexApi().GetPrepperTemplateList(
                 new GetTemplateListRequest
                 {
-                    TemplateFolderField = 0,
+                    TemplateFolderField = (int)TemplateFolderType.All,
                     TokenField = config.UserInfo.TokenField
                 },
                 Assembly.GetEntryAssembly()?.GetName().Name ?? "",
@@ -347,9 +347,8 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                     {
                         if (Path.GetExtension(csvEntries[0].FilePath)?.ToLowerInvariant() == ".docx")
                         {
-                            var newDocPath =
+                            csvEntries[0].FilePath =
                                 DocxFunctions.ReplaceDocxText(csvEntries[0].FilePath, csvEntries[0].ReplacementData);
-                            csvEntries[0].FilePath = newDocPath;
                         }
                     }
                 }
@@ -412,7 +411,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                 };
 
                 // find if there are any "fields" in the document
-                if (person.ActionField == 0 && person.TagName.Length > 0)
+                if (person.ActionField == (int)ActionRequired.Sign && person.TagName.Length > 0)
                 {
                     // This reads the same file that went into DocField, so tag positions match the
                     // uploaded document.
@@ -426,9 +425,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
 
                     List<DocumentTagTextFieldInformation> textResults = [];
 
-                    var fieldTypes = TextFieldTypes;
-
-                    foreach (var (tagName, fieldType) in fieldTypes)
+                    foreach (var (tagName, fieldType) in TextFieldTypes)
                     {
                         // Text-field tags name the signer by its 1-based row position within the
                         // workflow. The second row with tag name X matches {{S2X}} and
@@ -609,8 +606,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
         // quote is removed. So 1,"a,b",c gives 1, a,b and c. A double quote never survives as
         // field content.
         return (from arrItem in results
-            let replaced = arrItem.Replace("||--|--||", delimiter.ToString()).Replace("\"", "")
-            select replaced).ToArray();
+            select arrItem.Replace("||--|--||", delimiter.ToString()).Replace("\"", "")).ToArray();
     }
 
     static async Task CreateExportableCsv(TextWriter stream, string delim = ",")
@@ -829,7 +825,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                                 {
                                     DocFieldTypeField = field.TextFieldType,
                                     DocIDField = response.DocIDField,
-                                    HeightField = $"{20}",
+                                    HeightField = "20",
                                     PageNumberField = field.PageNumber,
                                     TokenField = token,
                                     UserEmailField = p.EmailField,
@@ -897,7 +893,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                         TokenField = token
                     };
                     InitiateFlowResponse initiateFlowResponse;
-                    if (wf.AutoSignWherePossible == 1)
+                    if (wf.AutoSignWherePossible == (int)ApiEnums.AutoSignWherePossible.Yes)
                     {
                         // The variant without an initial email is used only when auto-sign is on,
                         // the first person is the logged-in user (email compared ignoring case)
@@ -935,8 +931,8 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                         await dbContext.SaveChangesAsync();
                         // A sign record is stored only when the first person is the logged-in user
                         // with action 0 and auto-sign is on.
-                        if (person.EmailField.ToLower().Equals(email.ToLower()) && person.ActionField == 0 &&
-                            wf.AutoSignWherePossible == 1)
+                        if (person.EmailField.ToLower().Equals(email.ToLower()) && person.ActionField == (int)ActionRequired.Sign &&
+                            wf.AutoSignWherePossible == (int)ApiEnums.AutoSignWherePossible.Yes)
                         {
                             var signDoc = new DocSign
                             {
@@ -944,9 +940,9 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                                 SignReason = wf.SignReason,
                                 Template = Convert.ToInt32(wf.UsesTemplate)
                             };
-                            var context1 = Bootstrapper.Resolve<WorkflowCreatorDbContext>();
-                            context1.SignDocs.Add(signDoc);
-                            await context1.SaveChangesAsync();
+                            var signDocContext = Bootstrapper.Resolve<WorkflowCreatorDbContext>();
+                            signDocContext.SignDocs.Add(signDoc);
+                            await signDocContext.SaveChangesAsync();
                         }
 
                         dbContext.Remove(wf);

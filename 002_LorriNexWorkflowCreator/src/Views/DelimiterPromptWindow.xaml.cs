@@ -28,8 +28,8 @@ public class DelimiterPromptWindow : Window
 
         void AddButton(string caption, Models.DelimiterPromptResult r, bool def = false)
         {
-            var button1 = new Border();
-            button1.Classes.AddRange(!r.Accept ? Classes.Parse("ButtonBorder") : Classes.Parse("ButtonBorderAccept"));
+            var buttonBorder = new Border();
+            buttonBorder.Classes.AddRange(!r.Accept ? Classes.Parse("ButtonBorder") : Classes.Parse("ButtonBorderAccept"));
 
             var btn = new Button { Content = caption };
             btn.Classes.AddRange(!r.Accept ? new Classes() : Classes.Parse("Accept Short"));
@@ -39,9 +39,9 @@ public class DelimiterPromptWindow : Window
                 msgBox.Close();
             };
 
-            button1.Child = btn;
+            buttonBorder.Child = btn;
 
-            buttonPanel.Children.Add(button1);
+            buttonPanel.Children.Add(buttonBorder);
 
             if (def)
                 res = r;
