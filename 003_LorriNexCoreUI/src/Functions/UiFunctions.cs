@@ -23,9 +23,9 @@ public class UiFunctions
         var name = assembly.GetName().Name;
 
         // One accept file per assembly name lets each tool track its own answer.
-        var logDir = CommonVars.DataDir + "/beta";
-        Directory.CreateDirectory(logDir);
-        var path = logDir + "/" + name + ".accept";
+        var betaDir = CommonVars.DataDir + "/beta";
+        Directory.CreateDirectory(betaDir);
+        var path = betaDir + "/" + name + ".accept";
 
         // Only a stored "name: Ok" skips the notice. Any other recorded result shows it again on
         // the next start.
