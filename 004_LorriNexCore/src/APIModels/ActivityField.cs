@@ -32,8 +32,8 @@ namespace LorriNex.Core.APIModels
                     var utcDate = DateTime.ParseExact(EventDateField, "M/d/yyyy hh:mm:ss tt",
                         DateTimeFormatInfo.InvariantInfo);
                     // The offset is the one in force at the event's own moment.
-                    var os = TimeZoneInfo.Local.GetUtcOffset(DateTime.SpecifyKind(utcDate, DateTimeKind.Utc));
-                    utcDate = utcDate.Add(os);
+                    var offset = TimeZoneInfo.Local.GetUtcOffset(DateTime.SpecifyKind(utcDate, DateTimeKind.Utc));
+                    utcDate = utcDate.Add(offset);
                     
                     return utcDate.ToString("dd MMM yyy HH:mm:ss");
                 }
@@ -63,14 +63,14 @@ namespace LorriNex.Core.APIModels
                 // from out-of-range.
                 if (!LocationShow) return "";
             var split = LocationField.Split(",");
-            var strVal = split[0].Trim();
+            var strLat = split[0].Trim();
             var strLong = split[1].Trim();
             // Each part is cut to 9 characters. For example, "51.5073509, -0.1277583" becomes
             // "51.507350, -0.127758".
-            if (strVal.Length > 9) strVal = strVal.Remove(9);
+            if (strLat.Length > 9) strLat = strLat.Remove(9);
             if (strLong.Length > 9) strLong = strLong.Remove(9);
 
-            return $"{strVal}, {strLong}";
+            return $"{strLat}, {strLong}";
             }
         }
 

@@ -16,8 +16,8 @@ public class AdUtils
 
     private static byte[] AesDecryption(byte[] message, string encryptionKey)
     {
-        var kk = Encoding.ASCII.GetBytes(encryptionKey);
-        var pwKey = new ParametersWithIV(ParameterUtilities.CreateKeyParameter("AES", kk), kk);
+        var keyBytes = Encoding.ASCII.GetBytes(encryptionKey);
+        var pwKey = new ParametersWithIV(ParameterUtilities.CreateKeyParameter("AES", keyBytes), keyBytes);
         var cipher = CipherUtilities.GetCipher("AES/CFB/NoPadding");
         cipher.Init(false, pwKey);
         return cipher.DoFinal(message);

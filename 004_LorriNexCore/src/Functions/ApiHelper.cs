@@ -75,9 +75,8 @@ public static class ApiHelper
 
     public static async Task<T?> RunWithRetryPolicy<T>(this Func<Task<T?>> task, int retries = 3)
     {
-        var result = await Policy.Handle<Exception>().RetryAsync(retries)
+        return await Policy.Handle<Exception>().RetryAsync(retries)
             .ExecuteAsync(async () => { return await task(); });
-        return result;
     }
     
     public static ICdnApi? GetCdnApi(string apiUrl)

@@ -16,7 +16,7 @@ public static class ConfigManager
 
     public static async Task UpdateConfig(IConfigFile config)
     {
-        var configBaseDir = CommonVars.ConfigDir + config.FileName;
+        var configPath = CommonVars.ConfigDir + config.FileName;
 
         var dataSerialized =
             CryptoUtils.PadStringMod(JsonConvert.SerializeObject(config), 16);
@@ -36,7 +36,7 @@ public static class ConfigManager
         await using var aesStream = new CryptoStream(resultStream, encrypt, CryptoStreamMode.Write);
         aesStream.Write(Encoding.UTF8.GetBytes(dataSerialized));
         aesStream.FlushFinalBlock();
-        await File.WriteAllTextAsync(configBaseDir, Convert.ToBase64String(resultStream.ToArray()));
+        await File.WriteAllTextAsync(configPath, Convert.ToBase64String(resultStream.ToArray()));
 
         aesStream.Flush();
         resultStream.Flush();
@@ -47,9 +47,9 @@ public static class ConfigManager
         var loadLoops = 0;
         while (loadLoops < 10)
         {
-            var configBaseDir = CommonVars.ConfigDir + config.FileName;
+            var configPath = CommonVars.ConfigDir + config.FileName;
             var hasException = false;
-            if (File.Exists(configBaseDir))
+            if (File.Exists(configPath))
             {
                 using var aes = Aes.Create();
                 if (aes != null)
@@ -64,7 +64,7 @@ public static class ConfigManager
 
                         using (var aesStream = new CryptoStream(resultStream, decrypt, CryptoStreamMode.Write))
                         {
-                            var pureData = File.ReadAllText(configBaseDir);
+                            var pureData = File.ReadAllText(configPath);
                             aesStream.Write(Convert.FromBase64String(pureData));
                         }
 
@@ -101,10 +101,10 @@ public static class ConfigManager
         if (!Directory.Exists(CommonVars.ConfigDir))
             Directory.CreateDirectory(CommonVars.ConfigDir);
 
-        var configBaseDir = CommonVars.ConfigDir + config.FileName;
+        var configPath = CommonVars.ConfigDir + config.FileName;
 
-        if (File.Exists(configBaseDir))
-            File.Move(configBaseDir, (configBaseDir + ".bak").GetAvailableFileName(), true);
+        if (File.Exists(configPath))
+            File.Move(configPath, (configPath + ".bak").GetAvailableFileName(), true);
 
         Task.Run(() => UpdateConfig(config.DefaultData)).Wait();
     }
