@@ -110,7 +110,7 @@ namespace LorriNex.Core.Signing
 
 
             // Try to log in.
-            var resp = await global::LorriNex.Core.Functions.ApiHelper.GetLorriNexApi().Login(new LoginRequest
+            var resp = await ApiHelper.GetLorriNexApi().Login(new LoginRequest
             {
                 UserNameField = username,
                 PasswordField = password
@@ -135,7 +135,7 @@ namespace LorriNex.Core.Signing
             config.UserInfo.Token = resp.TokenField.TokenField;
             config.UserInfo.TokenExpiry = resp.TokenField.TokenExpiryField;
 
-            var userInfo = await global::LorriNex.Core.Functions.ApiHelper.GetLorriNexApi().GetUserInfo(new GetUserInfoRequest
+            var userInfo = await ApiHelper.GetLorriNexApi().GetUserInfo(new GetUserInfoRequest
             {
                 TokenField = resp.TokenField,
                 UserEmailField = username.ToLowerInvariant()

@@ -29,9 +29,9 @@ public class DocumentFunctions
         {
             // FindText reports zero-based page indices, which is why one is added to each page
             // number below.
-            if (pdfLoadedDocument.FindText(tagName, out var line) && line.Count >= 1)
-                foreach (var (page, bounds) in line)
-                    documentTagFieldInformations.AddRange(bounds.Select(b => new { bounds = b, xPos = b.X.ToString(CultureInfo.InvariantCulture) }).Select(a => new { a, yPos = a.bounds.Y.ToString(CultureInfo.InvariantCulture) }).Select(a => new DocumentTagFieldInformation { PageNumber = page + 1, XCoordinate = a.a.xPos, YCoordinate = a.yPos }));
+            if (pdfLoadedDocument.FindText(tagName, out var matchRects) && matchRects.Count >= 1)
+                foreach (var (page, bounds) in matchRects)
+                    documentTagFieldInformations.AddRange(bounds.Select(b => new DocumentTagFieldInformation { PageNumber = page + 1, XCoordinate = b.X.ToString(CultureInfo.InvariantCulture), YCoordinate = b.Y.ToString(CultureInfo.InvariantCulture) }));
         }
 
         // Distinct only collapses duplicates if DocumentTagFieldInformation compares by value;
@@ -54,12 +54,12 @@ public class DocumentFunctions
 
         using (var pdfLoadedDocument = new PdfLoadedDocument(fileStream))
         {
-            if (pdfLoadedDocument.FindText($"{startCode}{tagName}{endCode}", out var line) && line.Count >= 1)
-                foreach (var (page, bounds) in line)
+            if (pdfLoadedDocument.FindText($"{startCode}{tagName}{endCode}", out var matchRects) && matchRects.Count >= 1)
+                foreach (var (page, bounds) in matchRects)
                 {
                     // Y is moved up by 5 units and every field gets a fixed length of 200, e.g. a
                     // hit at Y 100 yields YCoordinate "95".
-                    documentTagTextFieldInformations.AddRange(bounds.Select(b => new { bounds = b, xPos = b.X.ToString(CultureInfo.InvariantCulture) }).Select(a => new { a, yPos = (a.bounds.Y - 5).ToString(CultureInfo.InvariantCulture) }).Select(a => new DocumentTagTextFieldInformation { PageNumber = page + 1, XCoordinate = a.a.xPos, YCoordinate = a.yPos, TextFieldLength = 200, TextFieldType = $"{type}" }));
+                    documentTagTextFieldInformations.AddRange(bounds.Select(b => new DocumentTagTextFieldInformation { PageNumber = page + 1, XCoordinate = b.X.ToString(CultureInfo.InvariantCulture), YCoordinate = (b.Y - 5).ToString(CultureInfo.InvariantCulture), TextFieldLength = 200, TextFieldType = $"{type}" }));
                 }
 
         }
@@ -87,19 +87,18 @@ public class DocumentFunctions
 
             var r = new Regex(regexTag);
             var matches = r.Matches(pdfText);
-            var tempmatches = new List<string>();
+            var distinctMatches = new List<string>();
             for (int i = 0; i < matches.Count; i++)
             {
                 // Each matched string is searched only once, since FindText already returns every
                 // position of it.
-                if (!tempmatches.Contains(matches[i].Value))
-                    tempmatches.Add(matches[i].Value);
+                if (!distinctMatches.Contains(matches[i].Value))
+                    distinctMatches.Add(matches[i].Value);
             }
 
-            if (tempmatches.Count > 0 && pdfLoadedDocument.FindText(tempmatches, out var ts) && ts.Count >= 1)
-                foreach (var (page, items) in ts)
+            if (distinctMatches.Count > 0 && pdfLoadedDocument.FindText(distinctMatches, out var searchResult) && searchResult.Count >= 1)
+                foreach (var (page, items) in searchResult)
                 {
-                    int pagenumber = page;
                     foreach (var item in items)
                     {
                         // The length comes from the regex's first group (the digits of
@@ -112,7 +111,7 @@ public class DocumentFunctions
                         {
                             length = l;
                         }
-                        documentTagTextFieldInformations.Add(new DocumentTagTextFieldInformation { PageNumber = pagenumber + 1, XCoordinate = item.Bounds.X.ToString(CultureInfo.InvariantCulture) , YCoordinate = item.Bounds.Y.ToString(CultureInfo.InvariantCulture), TextFieldLength = length, TextFieldType = $"{type}" });
+                        documentTagTextFieldInformations.Add(new DocumentTagTextFieldInformation { PageNumber = page + 1, XCoordinate = item.Bounds.X.ToString(CultureInfo.InvariantCulture) , YCoordinate = item.Bounds.Y.ToString(CultureInfo.InvariantCulture), TextFieldLength = length, TextFieldType = $"{type}" });
                     }
                 }
         }

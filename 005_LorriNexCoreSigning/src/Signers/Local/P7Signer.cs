@@ -45,8 +45,7 @@ namespace LorriNex.Core.Signing.Signers.Local
         /// </summary>
         public async Task<bool> SignFile(string inFile, string outFile)
         {
-            var readAllBytesAsync = await File.ReadAllBytesAsync(inFile);
-            var data = SignData(readAllBytesAsync);
+            var data = SignData(await File.ReadAllBytesAsync(inFile));
 
             await File.WriteAllBytesAsync(outFile, data);
 
@@ -149,8 +148,8 @@ namespace LorriNex.Core.Signing.Signers.Local
         {
             // Only the first signer receives the timestamp; a SignedCms built above has exactly
             // one.
-            var signerInformation = signedData.GetSignerInfos().GetSigners().Cast<SignerInformation>().ToList();
-            var unsignedAttribute = signerInformation[0];
+            var signers = signedData.GetSignerInfos().GetSigners().Cast<SignerInformation>().ToList();
+            var signer = signers[0];
 
             // The attribute value must be a SET, so the encoded token is wrapped in a
             // single-element DerSet.
@@ -164,15 +163,13 @@ namespace LorriNex.Core.Signing.Signers.Local
 
             // This replaces the signer's unsigned attributes entirely; the timestamp becomes the
             // only one.
-            unsignedAttribute = SignerInformation.ReplaceUnsignedAttributes(unsignedAttribute, at);
-            signerInformation.Clear();
-            signerInformation.Add(unsignedAttribute);
+            signer = SignerInformation.ReplaceUnsignedAttributes(signer, at);
+            signers.Clear();
+            signers.Add(signer);
 
-            var signerInformationStore = new SignerInformationStore(signerInformation);
+            var signerInformationStore = new SignerInformationStore(signers);
 
-            signedData = CmsSignedData.ReplaceSigners(signedData, signerInformationStore);
-
-            return signedData;
+            return CmsSignedData.ReplaceSigners(signedData, signerInformationStore);
         }
     }
 }
