@@ -893,7 +893,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                         TokenField = token
                     };
                     InitiateFlowResponse initiateFlowResponse;
-                    if (wf.AutoSignWherePossible == (int)ApiEnums.AutoSignWherePossible.Yes)
+                    if (wf.AutoSignWherePossible == (int)AutoSignWherePossible.Yes)
                     {
                         // The variant without an initial email is used only when auto-sign is on,
                         // the first person is the logged-in user (email compared ignoring case)
@@ -932,7 +932,7 @@ public class MainWindowViewModel : ViewModelBase, INotifyPropertyChanged
                         // A sign record is stored only when the first person is the logged-in user
                         // with action 0 and auto-sign is on.
                         if (person.EmailField.ToLower().Equals(email.ToLower()) && person.ActionField == (int)ActionRequired.Sign &&
-                            wf.AutoSignWherePossible == (int)ApiEnums.AutoSignWherePossible.Yes)
+                            wf.AutoSignWherePossible == (int)AutoSignWherePossible.Yes)
                         {
                             var signDoc = new DocSign
                             {
